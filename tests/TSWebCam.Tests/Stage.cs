@@ -52,6 +52,18 @@ namespace TSWebCam.Tests
       return Process.GetProcessesByName("TSWebCamConnectionBroker");
     }
 
+    /// <summary>The "user session" arguments of each running broker stand-in.</summary>
+    public static string[] BrokerArgs()
+    {
+      var args = new System.Collections.Generic.List<string>();
+      foreach (Process p in Brokers())
+      {
+        string[] cmdline = File.ReadAllText("/proc/" + p.Id + "/cmdline").TrimEnd('\0').Split('\0');
+        args.Add(string.Join(" ", cmdline, 1, cmdline.Length - 1));
+      }
+      return args.ToArray();
+    }
+
     public static Process StartBroker(string user, int session)
     {
       return Process.Start(Path.Combine(StubBin, "TSWebCamConnectionBroker"), user + " " + session);
