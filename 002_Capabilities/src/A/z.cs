@@ -162,16 +162,20 @@ namespace A
         internal static bool lp(af keyPair, ref string msg, int prod, ref ac pack, ref int decCode)
         {
             string product;
-            decCode = 0;
             if (!keyPair.Verifies(pack.fields))
+            {
                 decCode = 1;
-            else if (!pack.fields.TryGetValue("product", out product) || product != au.wv(prod))
-                decCode = 2;
-            if (decCode == 1)
                 msg = "The file pack's signature does not match.";
-            if (decCode == 2)
+                return false;
+            }
+            if (!pack.fields.TryGetValue("product", out product) || product != au.wv(prod))
+            {
+                decCode = 2;
                 msg = "The file pack is for another product.";
-            return decCode == 0;
+                return false;
+            }
+            decCode = 0;
+            return true;
         }
 
         /// <summary>
