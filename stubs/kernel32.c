@@ -1,7 +1,7 @@
 /*
- * Small working replacement for the private-profile (INI file) functions of kernel32.dll,
- * built as libkernel32.so. Section and key names match case-insensitively, as on Windows;
- * a backslash in the path counts as a separator.
+ * Small working replacement for GetPrivateProfileString, the INI-file read function of
+ * kernel32.dll, built as libkernel32.so. Section and key names match case-insensitively, as on
+ * Windows; a backslash in the path counts as a separator.
  */
 #include <ctype.h>
 #include <stdio.h>
@@ -60,24 +60,20 @@ static int is_section(char *line, const char *section, int *in_any)
     return strcasecmp(trim(s + 1), section) == 0;
 }
 
-/* Returns the index of the line holding key in section, else -1; *last is the section's last line. */
-static int find_key(char lines[][LINE_SIZE], int n, const char *section, const char *key, int *last)
+/* Returns the index of the line holding key in section, else -1. */
+static int find_key(char lines[][LINE_SIZE], int n, const char *section, const char *key)
 {
     int i, inside = 0;
-    *last = -1;
     for (i = 0; i < n; i++) {
         char copy[LINE_SIZE], *eq;
         int header = 0;
         int match = is_section(lines[i], section, &header);
         if (header) {
             inside = match;
-            if (match)
-                *last = i;
             continue;
         }
         if (!inside)
             continue;
-        *last = i;
         snprintf(copy, sizeof copy, "%s", lines[i]);
         if ((eq = strchr(copy, '=')) != NULL) {
             *eq = '\0';
@@ -93,9 +89,9 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
 {
     static char lines[MAX_LINES][LINE_SIZE];
     const char *value = def ? def : "";
-    int n = read_lines(path, lines), last, i = -1, len;
+    int n = read_lines(path, lines), i = -1, len;
     if (n >= 0)
-        i = find_key(lines, n, section, key, &last);
+        i = find_key(lines, n, section, key);
     if (i >= 0)
         value = trim(strchr(lines[i], '=') + 1);
     if (size <= 0)
@@ -106,37 +102,4 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
     memcpy(buffer, value, len);
     buffer[len] = '\0';
     return len;
-}
-
-long WritePrivateProfileString(const char *section, const char *key, const char *value,
-                               const char *path)
-{
-    static char lines[MAX_LINES][LINE_SIZE];
-    char name[4096];
-    int n = read_lines(path, lines), last = -1, i = -1, j;
-    FILE *f;
-    if (n < 0)
-        n = 0;
-    else
-        i = find_key(lines, n, section, key, &last);
-    unix_path(path, name, sizeof name);
-    f = fopen(name, "w");
-    if (!f)
-        return 0;
-    if (last < 0) {
-        for (j = 0; j < n; j++)
-            fprintf(f, "%s\n", lines[j]);
-        fprintf(f, "[%s]\n%s=%s\n", section, key, value);
-    } else {
-        for (j = 0; j < n; j++) {
-            if (j == i)
-                fprintf(f, "%s=%s\n", key, value);
-            else
-                fprintf(f, "%s\n", lines[j]);
-            if (j == last && i < 0)
-                fprintf(f, "%s=%s\n", key, value);
-        }
-    }
-    fclose(f);
-    return 1;
 }
