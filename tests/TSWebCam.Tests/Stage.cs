@@ -69,12 +69,18 @@ namespace TSWebCam.Tests
       return Process.Start(Path.Combine(StubBin, "TSWebCamConnectionBroker"), user + " " + session);
     }
 
+    /// <summary>
+    /// Kills every broker and waits until each is reaped. One that the helper started is init's child;
+    /// until init reaps it, Mono's ProcessName throws for it and ends the service's process scans.
+    /// </summary>
     public static void KillBrokers()
     {
       foreach (Process p in Brokers())
       {
+        int id = p.Id;
         p.Kill();
         p.WaitForExit();
+        Eventually(() => !Directory.Exists("/proc/" + id));
       }
     }
 
