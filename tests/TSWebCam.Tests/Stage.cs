@@ -79,7 +79,6 @@ namespace TSWebCam.Tests
       {
         int id = p.Id;
         p.Kill();
-        p.WaitForExit();
         Eventually(() => !Directory.Exists("/proc/" + id));
       }
     }
