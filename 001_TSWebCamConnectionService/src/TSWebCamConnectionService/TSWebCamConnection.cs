@@ -66,9 +66,9 @@ namespace TSWebCamConnectionService
                             catch (Exception exception)
                             {
                                 MessageBox.Show(exception.Message);
+                                return;
                             }                            
-                            // The service is started even if installation threw, so a failed
-                            // install shows the message box and then this call may fail too.
+                            // The service is started only when installation succeeded.
                             ServiceController sc = new ServiceController("TSWebCam Connection Service");
                             sc.Start();
                         break;
@@ -77,9 +77,9 @@ namespace TSWebCamConnectionService
                             {
                                 ManagedInstallerClass.InstallHelper(new string[] { "/u", Assembly.GetExecutingAssembly().Location });
                             }
-                            catch (Exception)
+                            catch (Exception exception)
                             {
-
+                                MessageBox.Show(exception.Message);
                             }
                         break;
                     }
@@ -110,9 +110,8 @@ namespace TSWebCamConnectionService
             this.InitializeComponent();
             this.ServiceName = "TSWebCam Connection Service";
             this.EventLog.Source = "TSWebCam Connection Service";
-            // When the source below does not exist yet, it is registered under "Application", not
-            // under this log name.
-            this.EventLog.Log = "Application TSWebCam Connection Service";
+            // The source below is registered under this log.
+            this.EventLog.Log = "Application";
             base.CanHandlePowerEvent = true;
             base.CanHandleSessionChangeEvent = true;
             base.CanPauseAndContinue = true;
