@@ -196,16 +196,18 @@ namespace TSWebCamInstall
       int strLen;
       string username = "SYSTEM";
       // strLen counts the terminating null, so a value of 1 or less means an empty name, and
-      // "SYSTEM" is kept.
-      if (WTSQuerySessionInformation(System.IntPtr.Zero, sessionId, WtsInfoClass.WTSUserName, out buffer, out strLen) && strLen > 1)
+      // "SYSTEM" is kept. The buffer of every successful query is freed.
+      if (WTSQuerySessionInformation(System.IntPtr.Zero, sessionId, WtsInfoClass.WTSUserName, out buffer, out strLen))
       {
-        username = Marshal.PtrToStringAnsi(buffer);
+        if (strLen > 1)
+          username = Marshal.PtrToStringAnsi(buffer);
         WTSFreeMemory(buffer);
-        if (prependDomain)
+        if (prependDomain && strLen > 1)
         {
-          if (WTSQuerySessionInformation(System.IntPtr.Zero, sessionId, WtsInfoClass.WTSDomainName, out buffer, out strLen) && strLen > 1)
+          if (WTSQuerySessionInformation(System.IntPtr.Zero, sessionId, WtsInfoClass.WTSDomainName, out buffer, out strLen))
           {
-            username = Marshal.PtrToStringAnsi(buffer) + "\\" + username;
+            if (strLen > 1)
+              username = Marshal.PtrToStringAnsi(buffer) + "\\" + username;
             WTSFreeMemory(buffer);
           }
         }
