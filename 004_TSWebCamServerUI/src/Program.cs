@@ -123,7 +123,7 @@ namespace TSWebCamServerUI
 
          // The window handle, truncated to 32 bits, is the dialog id handed back to native code.
          // Reading Handle forces the window to be created here. A second dialog with the same
-         // handle value makes Add throw.
+         // handle value as a dialog still open makes Add throw.
          dialogMap.Add(dialogObj.Handle.ToInt32(), dialogObj);
 
          return dialogObj.Handle.ToInt32();
@@ -177,6 +177,8 @@ namespace TSWebCamServerUI
             // is marshalled through Invoke because the form belongs to the thread running that
             // loop.
             System.Windows.Forms.Application.Exit();
+            // A closed dialog leaves the map, so a later dialog may reuse its handle value as id.
+            dialogMap.Remove(id);
          }
       }
 
