@@ -123,7 +123,7 @@ namespace TSWebCamServerUI
 
          // The window handle, truncated to 32 bits, is the dialog id handed back to native code.
          // Reading Handle forces the window to be created here. A second dialog with the same
-         // handle value as a dialog still open makes Add throw.
+         // handle value as a dialog not closed through CloseDialog makes Add throw.
          dialogMap.Add(dialogObj.Handle.ToInt32(), dialogObj);
 
          return dialogObj.Handle.ToInt32();
