@@ -454,8 +454,6 @@ namespace TSWebCamConnectionService
         protected override void OnStart(string[] args)
         {
             TWLog.Instance.Settings.IsDebug = true;
-            String username = System.Diagnostics.Process.GetCurrentProcess().StartInfo.UserName;
-            int sessionId = System.Diagnostics.Process.GetCurrentProcess().SessionId;
             TWLog.Instance.Debug("Service is started.", LogLevel.INFO, true);
             StartBrokersIfNeeded();
         }

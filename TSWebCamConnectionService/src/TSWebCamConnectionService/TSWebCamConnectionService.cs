@@ -90,8 +90,7 @@ namespace TSWebCamConnectionService
         [DllImport("wtsapi32.dll", ExactSpelling = true)]
         internal static extern void WTSFreeMemory(IntPtr memory);
         internal static IntPtr OpenServer(String name) {
-            IntPtr server = WTSOpenServer(name);
-            return server;
+            return WTSOpenServer(name);
         }
         internal static void CloseServer(IntPtr serverHandle) {
             WTSCloseServer(serverHandle);
