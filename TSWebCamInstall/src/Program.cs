@@ -59,7 +59,7 @@ namespace TSWebCamInstall
       // ProgramFiles(x86) exists only on 64-bit Windows, and this check relies on that.
       string progFilesx86 = Environment.GetEnvironmentVariable("ProgramFiles(x86)");
       if (progFilesx86 == null)
-        return Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles).ToString() +
+        return Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) +
             @"\TerminalWorks\TSWebCam Pro Server\";
       else
         return progFilesx86 + @"\TerminalWorks\TSWebCam Pro Server\";
