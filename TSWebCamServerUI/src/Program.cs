@@ -45,7 +45,6 @@ namespace TSWebCamServerUI
 
       static Assembly AssemblyResolveEventHandler(object sender, ResolveEventArgs args)
       {
-          Assembly _Assembly; 
           var dllName = "";
           
           // Only the shared UI library is resolved from the program folder. Satellite resource
@@ -57,15 +56,13 @@ namespace TSWebCamServerUI
 
             if (File.Exists(dllName))
             {
-               _Assembly = Assembly.LoadFrom(dllName);
+               return Assembly.LoadFrom(dllName);
             }
             else
             {
 
                return null;   
             }
-
-            return _Assembly;
           }
 
           return null;
