@@ -58,11 +58,6 @@ namespace TSWebCamServerUI
             {
                return Assembly.LoadFrom(dllName);
             }
-            else
-            {
-
-               return null;   
-            }
           }
 
           return null;
